@@ -11,7 +11,7 @@ namespace Dradatix.Core.Services.Requester
     /// <summary>
     /// Encapsulates a request to one of the DRADATIX Services.
     /// </summary>
-    public interface IRequest
+    public partial interface IRequest
     {
         /// <summary>
         /// The agency identifier value to supply in the outgoing message. This is the value which
