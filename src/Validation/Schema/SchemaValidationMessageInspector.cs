@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.ServiceModel;
+using System.Text;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Dispatcher;
 using System.Xml;
@@ -71,7 +72,7 @@ namespace Dradatix.Core.Validation.Schema
 			var body = new MemoryStream();
 			using (Message copy = buffer.CreateMessage())
 			using (XmlDictionaryReader bodyReader = copy.GetReaderAtBodyContents())
-			using (XmlWriter writer = XmlWriter.Create(body))
+			using (XmlWriter writer = XmlWriter.Create(body, new XmlWriterSettings { OmitXmlDeclaration = true, Encoding = new UTF8Encoding(false) }))
 			{
 				writer.WriteNode(bodyReader, true);
 			}
