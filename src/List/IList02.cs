@@ -9,6 +9,7 @@ namespace Dradatix.Core.List {
         [System.ServiceModel.OperationContractAttribute(Action="http://dradatix.gov.au/services/list.02.service/List", ReplyAction="*")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Dradatix.Core.Services.base64Binary))]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        [System.ServiceModel.FaultContractAttribute(typeof(System.Xml.XmlElement))]
         Dradatix.Core.List.ResponseList List(Dradatix.Core.List.RequestList request);
         
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://dradatix.gov.au/services/list.02.service/List", ReplyAction="*")]

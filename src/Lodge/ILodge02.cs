@@ -9,6 +9,7 @@ namespace Dradatix.Core.Lodge {
         [System.ServiceModel.OperationContractAttribute(Action="http://dradatix.gov.au/services/lodge.02.service/LodgeReport", ReplyAction="*")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Dradatix.Core.Services.base64Binary))]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        [System.ServiceModel.FaultContractAttribute(typeof(System.Xml.XmlElement))]
         Dradatix.Core.Lodge.ResponseLodgeReport LodgeReport(Dradatix.Core.Lodge.RequestLodgeReport request);
         
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://dradatix.gov.au/services/lodge.02.service/LodgeReport", ReplyAction="*")]

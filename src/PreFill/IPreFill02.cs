@@ -9,6 +9,7 @@ namespace Dradatix.Core.PreFill {
         [System.ServiceModel.OperationContractAttribute(Action="http://dradatix.gov.au/services/prefill.02.service/PreFillReport", ReplyAction="*")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Dradatix.Core.Services.base64Binary))]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        [System.ServiceModel.FaultContractAttribute(typeof(System.Xml.XmlElement))]
         Dradatix.Core.PreFill.ResponsePreFillReport PreFillReport(Dradatix.Core.PreFill.RequestPreFillReport request);
         
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://dradatix.gov.au/services/prefill.02.service/PreFillReport", ReplyAction="*")]

@@ -9,6 +9,7 @@ namespace Dradatix.Core.PreLodge {
         [System.ServiceModel.OperationContractAttribute(Action="http://dradatix.gov.au/services/prelodge.02.service/PreLodgeReport", ReplyAction="*")]
         [System.ServiceModel.ServiceKnownTypeAttribute(typeof(Dradatix.Core.Services.base64Binary))]
         [System.ServiceModel.XmlSerializerFormatAttribute(SupportFaults=true)]
+        [System.ServiceModel.FaultContractAttribute(typeof(System.Xml.XmlElement))]
         Dradatix.Core.PreLodge.ResponsePreLodgeReport PreLodgeReport(Dradatix.Core.PreLodge.RequestPreLodgeReport request);
         
         [System.ServiceModel.OperationContractAttribute(AsyncPattern=true, Action="http://dradatix.gov.au/services/prelodge.02.service/PreLodgeReport", ReplyAction="*")]

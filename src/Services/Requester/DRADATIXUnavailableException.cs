@@ -63,9 +63,10 @@ namespace Dradatix.Core.Services.Requester
             { "yyyy-MM-ddTHH:mm:ss.fffZ", "yyyy-MM-ddTHH:mm:ssZ" };
 
         /// <summary>
-        /// Looks for an AvailableAfter child directly under the fault details element, in the
-        /// core.02.data namespace. Two formats are accepted, with or without milliseconds, for
-        /// example "2020-01-01T10:00:00.000Z" or "2020-01-01T10:00:00Z".
+        /// Looks for the AvailableAfter element that stands directly under the fault's Detail, in
+        /// the core.02.data namespace; DetailsAsXml is that first detail element itself. Two
+        /// formats are accepted, with or without milliseconds, for example
+        /// "2020-01-01T10:00:00.000Z" or "2020-01-01T10:00:00Z".
         /// </summary>
         private void extractAvailableAfter()
         {
@@ -76,7 +77,7 @@ namespace Dradatix.Core.Services.Requester
                     var nsManager = new XmlNamespaceManager(new NameTable());
                     nsManager.AddNamespace("dradatix", "http://dradatix.gov.au/comn/core.02.data");
                     XmlNode availableAfterNode = DetailsAsXml
-                        .SelectSingleNode("dradatix:AvailableAfter", nsManager);
+                        .SelectSingleNode("self::dradatix:AvailableAfter", nsManager);
                     // HasAvailableAfter becomes true once the element is found, even if its text
                     // does not parse. A caller must still check AvailableAfter for null before
                     // using it.

@@ -325,8 +325,10 @@ namespace Dradatix.Core.Services.Requester
                 Logger.Write(exception.StackTrace, Logger.TraceError);
                 throw exception;
             }
-            catch (ProtocolException e)
+            catch (Exception e) when (e is ProtocolException || e is XmlException)
             {
+                // Mono's text encoder does not check the reply's content type; it fails reading an
+                // MTOM reply as XML instead.
                 abortClient();
                 DRADATIXException m = new DRADATIXException("Response message may include attachments. Check that the MTOM request flag is set.", e);
                 Logger.Write(m.StackTrace, Logger.TraceError);
