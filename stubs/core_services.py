@@ -71,7 +71,8 @@ def ensure_certificates(folder):
     tls_cert, tls_key = os.path.join(folder, 'localhost.pem'), os.path.join(folder, 'localhost.key')
     if not (os.path.exists(tls_cert) and os.path.exists(tls_key)):
         subprocess.run(['openssl', 'req', '-x509', '-newkey', 'rsa:2048', '-nodes', '-days', '365',
-                        '-keyout', tls_key, '-out', tls_cert, '-subj', '/CN=localhost',
+                        # a subject of its own, so that Mono's trust store keeps no older one in its place
+                        '-keyout', tls_key, '-out', tls_cert, '-subj', '/CN=localhost/OU=stand-in %s' % uuid.uuid4().hex,
                         '-addext', 'subjectAltName=DNS:localhost', '-addext', 'basicConstraints=critical,CA:TRUE'],
                        check=True, capture_output=True)
     p12 = os.path.join(folder, 'business.p12')

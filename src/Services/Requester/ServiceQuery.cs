@@ -334,8 +334,9 @@ namespace Dradatix.Core.Services.Requester
                 Logger.Write(m.StackTrace, Logger.TraceError);
                 throw m;
             }
-            catch (CommunicationException e)
+            catch (Exception e) when (e is CommunicationException || e is WebException)
             {
+                // Mono reports a failed TLS handshake as a WebException, not a CommunicationException.
                 abortClient();
                 DRADATIXCommunicationException ex = new DRADATIXCommunicationException("Communication Exception connecting to DRADATIX Core Services.", e);
                 Logger.Write(ex.StackTrace, Logger.TraceError);
