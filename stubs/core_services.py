@@ -25,6 +25,7 @@ import subprocess
 import sys
 import threading
 import uuid
+from urllib.parse import unquote
 import xml.etree.ElementTree as ET
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 
@@ -119,7 +120,6 @@ def resolve_xop(element, parts):
         for child in list(parent):
             if child.tag == q(XOP, 'Include'):
                 cid = child.get('href', '').replace('cid:', '', 1)
-                from urllib.parse import unquote
                 data = parts.get(unquote(cid), parts.get(cid, b''))
                 parent.remove(child)
                 parent.text = base64.b64encode(data).decode()

@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Schema;
 using Dradatix.Core.Services.Requester;
 using Xunit;
 
@@ -22,10 +23,9 @@ namespace Dradatix.Core.Tests
             request.AddBusinessDocument(StandIn.Instance(null), DateTime.Now);
             int sent = standIn.Saved("lodge").Length;
 
-            Exception e = Record.Exception(() => StandIn.Send(request));
+            var e = Assert.Throws<XmlSchemaValidationException>(() => StandIn.Send(request));
 
-            Assert.NotNull(e);
-            Assert.Contains("BusinessDocumentValidationUniformResourceIdentifierText", e.ToString());
+            Assert.Contains("BusinessDocumentValidationUniformResourceIdentifierText", e.Message);
             Assert.Equal(sent, standIn.Saved("lodge").Length);
         }
 
