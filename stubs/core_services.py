@@ -91,12 +91,16 @@ def ensure_certificates(folder):
 
 # ---------------------------------------------------------------- reading requests
 
+def mime_headers(head):
+    return email.parser.BytesHeaderParser(policy=email.policy.HTTP).parsebytes(head + b'\r\n\r\n')
+
+
 def parse_mime(content_type, body):
     """Splits a multipart/related body into its root XML and a map of Content-ID to bytes.
     Mono puts the MIME headers (boundary, start) at the start of the body, not in HTTP."""
     if 'boundary=' not in content_type:
         head, _, body = body.partition(b'\r\n\r\n')
-        content_type = email.parser.BytesHeaderParser(policy=email.policy.HTTP).parsebytes(head + b'\r\n\r\n')['Content-Type'] or ''
+        content_type = mime_headers(head)['Content-Type'] or ''
     params = dict((k.lower(), v.strip('"')) for k, v in re.findall(r';\s*([\w-]+)="?([^";]*)"?', content_type))
     delimiter = b'--' + params['boundary'].encode()
     parts = {}
@@ -107,7 +111,7 @@ def parse_mime(content_type, body):
         head, _, content = chunk.lstrip(b'\r\n').partition(b'\r\n\r\n')
         if content.endswith(b'\r\n'):
             content = content[:-2]
-        headers = email.parser.BytesHeaderParser(policy=email.policy.HTTP).parsebytes(head + b'\r\n\r\n')
+        headers = mime_headers(head)
         cid = (headers['Content-ID'] or '').strip().strip('<>')
         parts[cid] = content
         if root is None and (not params.get('start') or params['start'].strip('<>') == cid):
@@ -245,10 +249,8 @@ class CoreServices:
 # ---------------------------------------------------------------- writing replies
 
 def build_reply(request_header, reply, signed):
-    severity = 'Information'
-    for _, item_severity, _ in reply['events']:
-        if ['Error', 'Warning', 'Information'].index(item_severity) < ['Error', 'Warning', 'Information'].index(severity):
-            severity = item_severity
+    severities = ['Error', 'Warning', 'Information']
+    severity = min([item[1] for item in reply['events']] + ['Information'], key=severities.index)
     sbdm = ET.Element(q(SBDM, 'StandardBusinessDocumentMessage'))
     if signed:
         sbdm.set(q(WSU, 'Id'), 'sbdm-' + str(uuid.uuid4()))
