@@ -87,7 +87,7 @@ namespace Dradatix.Core.Example
                 random.GetBytes(key);
             }
             proofToken = Convert.ToBase64String(key);
-            expiry = DateTime.Now.AddHours(1).ToString("yyyy-MM-ddTHH:mm:ssZ");
+            expiry = DateTime.UtcNow.AddHours(1).ToString("yyyy-MM-ddTHH:mm:ssZ");
         }
 
         private static void print(IResponse response)

@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Dradatix.Core.Tests
 {
+    [Collection("stand-in")] // reads the local time zone, which a token test changes
     public class BusinessDocumentTests
     {
         [Fact]
@@ -48,6 +49,10 @@ namespace Dradatix.Core.Tests
             Assert.Null(unnamed.FileName);
             unnamed.SetContentTypeFromExtension("xlsx");
             Assert.Equal("application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", unnamed.ContentType);
+            unnamed.SetContentTypeFromExtension("odp");
+            Assert.Equal("application/vnd.oasis.opendocument.presentation", unnamed.ContentType);
+            unnamed.SetContentTypeFromExtension("ods");
+            Assert.Equal("application/vnd.oasis.opendocument.spreadsheet", unnamed.ContentType);
             Assert.Equal(3, document.Attachments.Count);
         }
 

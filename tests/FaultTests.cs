@@ -1,6 +1,8 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization.Formatters.Binary;
 using Dradatix.Core.Services.Requester;
 using Xunit;
 
@@ -66,7 +68,7 @@ namespace Dradatix.Core.Tests
                 var e = Assert.Throws<DRADATIXUnavailableException>(() => StandIn.Send(lodge("ato.gov.au", unavailable.Endpoint("lodge"))));
 
                 Assert.True(e.HasAvailableAfter);
-                Assert.Equal(new DateTime(2099, 1, 1), e.AvailableAfter);
+                Assert.Equal(new DateTime(2099, 1, 1, 0, 0, 0, DateTimeKind.Utc), e.AvailableAfter.Value.ToUniversalTime());
                 Assert.Equal("DRADATIX.GEN.FAULT.UNAVAILABLE", Assert.Single(e.SubCodeHierarchy).Value);
                 Assert.Contains("AvailableAfter", e.DetailsAsXml.OuterXml);
             }
@@ -101,8 +103,17 @@ namespace Dradatix.Core.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
 
-            Assert.Throws<DRADATIXCommunicationException>(() => StandIn.Send(lodge("ato.gov.au", "https://localhost:" + port + "/services/lodge.02.service")));
+            var e = Assert.Throws<DRADATIXCommunicationException>(() => StandIn.Send(lodge("ato.gov.au", "https://localhost:" + port + "/services/lodge.02.service")));
             assertNextRequestWorks();
+
+            // Serialized and rebuilt, it keeps its own message and still wraps the cause.
+            var formatter = new BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, e);
+            stream.Position = 0;
+            var copy = (DRADATIXCommunicationException)formatter.Deserialize(stream);
+            Assert.Equal(e.Message, copy.Message);
+            Assert.Equal(e.InnerException.ToString(), copy.ToString());
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.Security.Cryptography.Xml;
+using System.ServiceModel.Channels;
 using System.Xml;
 using Dradatix.Core.Services.Requester;
 using Dradatix.Core.Signing;
@@ -49,6 +50,53 @@ namespace Dradatix.Core.Tests
             proofTokenSignature.LoadXml((XmlElement)signatures[1]);
             Assert.True(proofTokenSignature.CheckSignature(new HMACSHA1(proofKey)));
             Assert.Equal(3, proofTokenSignature.SignedInfo.References.Count);
+
+            // A second element under the signed body's wsu:Id, as in a wrapped message, resolves to neither.
+            sent.DocumentElement.AppendChild(sent.SelectSingleNode("soap:Envelope/soap:Body", ns).CloneNode(true));
+            var wrapped = new WsseSignedXml(sent);
+            wrapped.LoadXml((XmlElement)signatures[1]);
+            Assert.ThrowsAny<CryptographicException>(() => wrapped.CheckSignature(new HMACSHA1(proofKey)));
+        }
+
+        [Fact]
+        public void Inspector_SignsAnMtomRequestWithNoHeaderAndKeepsTheBinaryObjectNamespace()
+        {
+            XmlNamespaceManager ns = DradatixSigningMessageInspector.NamespaceManager;
+            byte[] proofKey = Guid.NewGuid().ToByteArray();
+            var inspector = new DradatixSigningMessageInspector(StandIn.Assertion(), Convert.ToBase64String(proofKey), StandIn.BusinessCertificate, true);
+            Message request = message("<s:Body><p:StandardBusinessDocumentMessage xmlns:p='" + ns.LookupNamespace("sbdm") +
+                "'><p:MessageAttachmentInstanceBinaryObject>AQID</p:MessageAttachmentInstanceBinaryObject></p:StandardBusinessDocumentMessage></s:Body>");
+
+            inspector.BeforeSendRequest(ref request, null);
+
+            var sent = new XmlDocument { PreserveWhitespace = true };
+            var text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                request.WriteMessage(writer);
+            }
+            sent.LoadXml(text.ToString());
+            Assert.Equal("AQID", sent.SelectSingleNode("//sbdm:MessageAttachmentInstanceBinaryObject", ns).InnerText);
+            var proofTokenSignature = new WsseSignedXml(sent);
+            proofTokenSignature.LoadXml((XmlElement)sent.SelectNodes("//wsse:Security/ds:Signature", ns)[1]);
+            Assert.True(proofTokenSignature.CheckSignature(new HMACSHA1(proofKey)));
+        }
+
+        [Fact]
+        public void Inspector_KeepsEachReplyHeaderOnce()
+        {
+            Message reply = message("<s:Header><h xmlns='urn:test'>1</h></s:Header><s:Body><StandardBusinessDocumentMessage xmlns='" +
+                DradatixSigningMessageInspector.NamespaceManager.LookupNamespace("sbdm") + "'/></s:Body>");
+
+            new DradatixSigningMessageInspector().AfterReceiveReply(ref reply, Guid.NewGuid());
+
+            Assert.Single(reply.Headers);
+        }
+
+        private static Message message(string content)
+        {
+            return Message.CreateMessage(XmlReader.Create(new StringReader("<s:Envelope xmlns:s='http://www.w3.org/2003/05/soap-envelope'>" + content + "</s:Envelope>")),
+                int.MaxValue, MessageVersion.Soap12);
         }
     }
 }

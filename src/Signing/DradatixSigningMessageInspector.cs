@@ -160,7 +160,9 @@ namespace Dradatix.Core.Signing
                 // Send the modified document out as a new message.
                 Message r = Message.CreateMessage(new XmlNodeReader(xmlDocument), Int32.MaxValue, reply.Version);
 
-                // Copy the headers and the properties as they are important for runtimes.
+                // Copy the headers and the properties as they are important for runtimes. The
+                // headers read from the document are cleared first, so each is held once.
+                r.Headers.Clear();
                 r.Headers.CopyHeadersFrom(reply.Headers);
                 // The rebuilt message keeps the original headers and properties, so anything that
                 // reads them later sees the same values.
@@ -210,10 +212,11 @@ namespace Dradatix.Core.Signing
                     if (soapHeaderNavigator == null)
                     {
                         // A relative path from the document root, so this finds the Envelope only
-                        // when it is the root element with the SOAP 1.2 namespace.
-                        XmlElement envelope = (navigator.SelectSingleNode(SOAP_ENVELOPE_NAME, NamespaceManager).UnderlyingObject) as XmlElement;
+                        // when it is the root element with the SOAP 1.2 namespace. The new Header
+                        // goes before the Body, where SOAP places it.
+                        XmlElement envelope = (navigator.SelectSingleNode(SOAP_NS_PREFIX + ":" + SOAP_ENVELOPE_NAME, NamespaceManager).UnderlyingObject) as XmlElement;
                         soapHeaderElement = requestDocument.CreateElement(SOAP_NS_PREFIX, SOAP_HEADER_NAME, SOAP_1_2_NS);
-                        envelope.AppendChild(soapHeaderElement);
+                        envelope.PrependChild(soapHeaderElement);
                     }
                     else
                     {
@@ -630,13 +633,12 @@ namespace Dradatix.Core.Signing
             bool consumed = false;
 
             // Any element whose qualified name contains "BinaryObject" has its text decoded from
-            // base64 and written as raw bytes. Its namespace and prefix are not passed to
-            // WriteStartElement.
+            // base64 and written as raw bytes, under its own prefix and namespace.
             if (reader.Name.Contains("BinaryObject"))
             {
                 // Get the root element and its attributes excluding 'BinaryObject'.  This ensures the attributes
                 // and attribute values are preserved.
-                writer.WriteStartElement(reader.LocalName);
+                writer.WriteStartElement(reader.Prefix, reader.LocalName, reader.NamespaceURI);
                 writer.WriteAttributes(reader, false);
 
                 int read = 0;

@@ -36,9 +36,10 @@ namespace Dradatix.Core.Signing
             // inserted into the XPath literal and a quote would end that literal early.
             if (idElem == null && (idValue == null || idValue.IndexOf('"') < 0))
             {
-                // The first element in document order with a matching wsu:Id wins, so duplicate
-                // ids would make the signature point at the wrong element.
-                idElem = document.SelectSingleNode("//*[@wsu:Id=\"" + idValue + "\"]", DradatixSigningMessageInspector.NamespaceManager) as XmlElement;
+                // An id held by more than one element resolves to nothing, so a signature can't
+                // be checked against one element while another is processed.
+                XmlNodeList idElems = document.SelectNodes("//*[@wsu:Id=\"" + idValue + "\"]", DradatixSigningMessageInspector.NamespaceManager);
+                idElem = idElems.Count == 1 ? idElems[0] as XmlElement : null;
             }
 
             return idElem;

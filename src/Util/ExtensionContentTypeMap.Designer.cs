@@ -84,7 +84,7 @@ namespace Dradatix.Core.Util {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to application/vnd.oasis.opendocument.text.
+        ///   Looks up a localized string similar to application/vnd.oasis.opendocument.presentation.
         /// </summary>
         internal static string odp {
             get {
@@ -93,7 +93,7 @@ namespace Dradatix.Core.Util {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to application/vnd.oasis.opendocument.text.
+        ///   Looks up a localized string similar to application/vnd.oasis.opendocument.spreadsheet.
         /// </summary>
         internal static string ods {
             get {

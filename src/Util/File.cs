@@ -48,9 +48,8 @@ namespace Dradatix.Core.Util
 			// the default content type.
 			if (!resourceName.Equals(string.Empty))
 			{
-				var reader = new ResourceReader(
-					Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName));
-
+				using (var reader = new ResourceReader(
+					Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName)))
 				foreach (DictionaryEntry entry in reader)
 				{
 					// Dictionary.Add throws on a duplicate key, so the map resource must hold each

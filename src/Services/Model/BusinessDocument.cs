@@ -445,10 +445,11 @@ namespace Dradatix.Core.Services.Model
 
                 // href is in the XLink namespace, so it has to be looked up with that namespace
                 // rather than by local name alone.
-                schemaRefNode.MoveToAttribute("href", "http://www.w3.org/1999/xlink");
-
-                var validationUri = schemaRefNode.Value;
-                ValidationUri = validationUri;
+                if (schemaRefNode.MoveToAttribute("href", "http://www.w3.org/1999/xlink"))
+                {
+                    var validationUri = schemaRefNode.Value;
+                    ValidationUri = validationUri;
+                }
             }
             catch (Exception e)
             {

@@ -97,15 +97,14 @@ namespace Dradatix.Core.Services.Model
         /// <returns>True if the token has expired.</returns>
         public bool IsExpired()
         {
-            // The comparison uses local time, while the parsed expiry has an unspecified Kind
-            // taken from the literal Z digits. Any difference between local time and UTC therefore
-            // shifts the effective expiry.
-            DateTime d = DateTime.Now;
+            // Both sides are compared in UTC. The expiry is converted by its Kind: the Z of a parsed
+            // one makes it local time, and an unspecified Kind counts as local time.
+            DateTime d = DateTime.UtcNow;
             Logger.Write("Now = " + d, Logger.TraceVerbose);
             Logger.Write("Expires = " + ExpiryDateTime, Logger.TraceVerbose);
             // The token counts as valid only strictly before ExpiryDateTime. At the exact expiry
             // instant it is already expired.
-            if (d.CompareTo(ExpiryDateTime) < 0)
+            if (d.CompareTo(ExpiryDateTime.ToUniversalTime()) < 0)
             {
                 Logger.Write("Token is still valid", Logger.TraceInfo);
                 Logger.Exit(Logger.TraceVerbose);

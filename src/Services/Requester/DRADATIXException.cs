@@ -37,7 +37,8 @@ namespace Dradatix.Core.Services.Requester
         internal DRADATIXException(string message, Exception inner)
             : base(message, inner)
         {
-            // Only this constructor sets underlyingException, and the overrides below all read it.
+            // Only this constructor and the serialization one set underlyingException. Without it
+            // the overrides below fall back to this exception's own state.
             underlyingException = inner;
         }
 
@@ -50,6 +51,7 @@ namespace Dradatix.Core.Services.Requester
         protected DRADATIXException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            underlyingException = InnerException;
         }
 
         /// <summary>
@@ -61,8 +63,8 @@ namespace Dradatix.Core.Services.Requester
             get
             {
                 // Data, StackTrace, HelpLink, Source and ToString all come from the wrapped
-                // exception. Message stays this exception's own text.
-                return underlyingException.Data;
+                // exception, if there is one. Message stays this exception's own text.
+                return underlyingException == null ? base.Data : underlyingException.Data;
             }
         }
 
@@ -73,8 +75,8 @@ namespace Dradatix.Core.Services.Requester
         /// the current exception is a null reference (Nothing in Visual Basic), this property returns the current exception.</returns>
         public override Exception GetBaseException()
         {
-            // Returns the root of the wrapped chain, never this wrapper itself.
-            return underlyingException.GetBaseException();
+            // Returns the root of the wrapped chain; this exception itself when nothing is wrapped.
+            return underlyingException == null ? base.GetBaseException() : underlyingException.GetBaseException();
         }
 
         /// <summary>
@@ -85,8 +87,9 @@ namespace Dradatix.Core.Services.Requester
         [SecurityPermission(SecurityAction.LinkDemand, Flags = SecurityPermissionFlag.SerializationFormatter)]
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            // Writes the wrapped exception's state in place of this one's.
-            underlyingException.GetObjectData(info, context);
+            // Writes this exception's own state; the wrapped exception goes with it as the inner
+            // exception, from which the serialization constructor restores it.
+            base.GetObjectData(info, context);
         }
 
         /// <summary>
@@ -97,12 +100,19 @@ namespace Dradatix.Core.Services.Requester
         {
             get
             {
-                return underlyingException.HelpLink;
+                return underlyingException == null ? base.HelpLink : underlyingException.HelpLink;
             }
 
             set
             {
-                underlyingException.HelpLink = value;
+                if (underlyingException == null)
+                {
+                    base.HelpLink = value;
+                }
+                else
+                {
+                    underlyingException.HelpLink = value;
+                }
             }
         }
 
@@ -114,12 +124,19 @@ namespace Dradatix.Core.Services.Requester
         {
             get
             {
-                return underlyingException.Source;
+                return underlyingException == null ? base.Source : underlyingException.Source;
             }
 
             set
             {
-                InnerException.Source = value;
+                if (underlyingException == null)
+                {
+                    base.Source = value;
+                }
+                else
+                {
+                    underlyingException.Source = value;
+                }
             }
         }
 
@@ -133,7 +150,7 @@ namespace Dradatix.Core.Services.Requester
             {
                 // Lets loggers that read StackTrace, as SendRequest does, record where the
                 // original failure was thrown.
-                return underlyingException.StackTrace;
+                return underlyingException == null ? base.StackTrace : underlyingException.StackTrace;
             }
         }
 
@@ -143,7 +160,7 @@ namespace Dradatix.Core.Services.Requester
         /// <returns>A string representation of the current exception.</returns>
         public override string ToString()
         {
-            return underlyingException.ToString();
+            return underlyingException == null ? base.ToString() : underlyingException.ToString();
         }
 
         /// <summary>

@@ -85,9 +85,8 @@ namespace Dradatix.Core.Services.Requester
                     {
                         HasAvailableAfter = true;
                         DateTime asDateTime;
-                        // No DateTimeStyles flags are passed, so the trailing Z is matched only as
-                        // a literal character. The parsed value keeps the digits as written and
-                        // has an unspecified Kind, with no conversion to local time.
+                        // The trailing Z is read as UTC, so the parsed value is converted to
+                        // local time and has a Local Kind.
                         if (DateTime.TryParseExact(availableAfterNode.InnerText,
                             supportedDateFormats, null,
                             System.Globalization.DateTimeStyles.None, out asDateTime))

@@ -302,7 +302,7 @@ namespace Dradatix.Core.Services.Requester
                         validationMessage = "Security Token Details not set.";
                         return false;
                     }
-                    // Expiry is compared against local time in SecurityTokenDetails.IsExpired.
+                    // Expiry is compared in UTC in SecurityTokenDetails.IsExpired.
                     if (SecurityTokenDetails.IsExpired())
                     {
                         validationMessage = "Security Token Expired.";

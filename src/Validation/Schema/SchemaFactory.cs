@@ -52,11 +52,12 @@ namespace Dradatix.Core.Validation.Schema
 				{
 					// A null validation handler makes malformed schema content throw, and the
 					// singleton then fails to initialise on first use.
-					var schema = XmlSchema.Read(
-						Assembly.GetExecutingAssembly().GetManifestResourceStream(name), 
-						null);
+					using (var stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(name))
+					{
+						var schema = XmlSchema.Read(stream, null);
 
-					schemas.Add(schema);
+						schemas.Add(schema);
+					}
 				}
 			}
 
