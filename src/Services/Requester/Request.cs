@@ -558,29 +558,29 @@ namespace Dradatix.Core.Services.Requester
         /// </summary>
         private void buildBusinessDocuments()
         {
-            var jj = 1;
-            var kk = 1;
+            var documentNumber = 1;
+            var attachmentNumber = 1;
             var bdCollection = new List<BusinessDocumentType>();
             var bdiCollection = new List<BusinessDocumentInstanceType>();
             var aiCollection = new List<AttachmentInstanceType>();
-            foreach (BusinessDocument bdc in BusinessDocuments)
+            foreach (BusinessDocument businessDocument in BusinessDocuments)
             {
-                BusinessDocumentType bd = bdc.BusinessDocumentSBDH;
-                BusinessDocumentInstanceType bdi = bdc.BusinessDocumentInstance;
+                BusinessDocumentType bd = businessDocument.BusinessDocumentSBDH;
+                BusinessDocumentInstanceType bdi = businessDocument.BusinessDocumentInstance;
                 // The header entry and the body instance get the same number, which is how they
                 // are paired.
-                bd.BusinessDocumentSequenceNumber = jj.ToString();
-                bdi.BusinessDocumentSequenceNumber = jj.ToString();
+                bd.BusinessDocumentSequenceNumber = documentNumber.ToString();
+                bdi.BusinessDocumentSequenceNumber = documentNumber.ToString();
                 var attachmentCollection = new List<AttachmentType>();
-                foreach (Attachment ac in bdc.Attachments)
+                foreach (Attachment attachment in businessDocument.Attachments)
                 {
-                    AttachmentType a = ac.AttachmentSBDH;
-                    a.MessageAttachmentSequenceNumber = kk.ToString();
+                    AttachmentType a = attachment.AttachmentSBDH;
+                    a.MessageAttachmentSequenceNumber = attachmentNumber.ToString();
                     attachmentCollection.Add(a);
-                    AttachmentInstanceType ai = ac.AttachmentInstance;
-                    ai.MessageAttachmentSequenceNumber = kk.ToString();
+                    AttachmentInstanceType ai = attachment.AttachmentInstance;
+                    ai.MessageAttachmentSequenceNumber = attachmentNumber.ToString();
                     aiCollection.Add(ai);
-                    kk++;
+                    attachmentNumber++;
                 }
                 if (attachmentCollection.Count > 0)
                 {
@@ -594,7 +594,7 @@ namespace Dradatix.Core.Services.Requester
                 }
                 bdCollection.Add(bd);
                 bdiCollection.Add(bdi);
-                jj++;
+                documentNumber++;
             }
             // With no documents, the header has no BusinessDocuments and no body is created.
             if (bdCollection.Count > 0)
