@@ -28,22 +28,22 @@ namespace Dradatix.Core.Services.Requester
 
         /// <param name="request"></param>
         /// <returns></returns>
-        protected override Dradatix.Core.Services.Requester.IResponse submit(Dradatix.Core.Services.Requester.IRequest request)
+        protected override IResponse submit(IRequest request)
         {
             Logger.Enter(Logger.TraceInfo);
             // Handlers must be set on the client before the call so they apply to this request.
-            ServiceQuery.configureHandlers<IPreLodge02>(coreServiceClient, request);
+            configureHandlers(coreServiceClient, request);
 
-            IResponse IpreResponse;
-            RequestPreLodgeReport PreLodgeRequest = new RequestPreLodgeReport(request.SBDM);
+            IResponse response;
+            RequestPreLodgeReport preLodgeRequest = new RequestPreLodgeReport(request.SBDM);
             // If this call throws, Close is skipped and the client stays open; abortClient is the
             // path that tears it down.
-            ResponsePreLodgeReport PrelodgeResponse = coreServiceClient.PreLodgeReport(PreLodgeRequest);
+            ResponsePreLodgeReport preLodgeResponse = coreServiceClient.PreLodgeReport(preLodgeRequest);
             // The response is built from the returned message before the channel is closed.
-            IpreResponse = onSuccess(PrelodgeResponse.StandardBusinessDocumentMessage);
+            response = onSuccess(preLodgeResponse.StandardBusinessDocumentMessage);
             coreServiceClient.Close();
             Logger.Exit(Logger.TraceInfo);
-            return IpreResponse;
+            return response;
         }
 
         /// <summary>
@@ -80,7 +80,7 @@ namespace Dradatix.Core.Services.Requester
             {
                 // Without a configuration name, the binding is built in code and useMtomBinding
                 // picks MTOM or plain HTTPS.
-                this.coreServiceClient = new PreLodge02Client(ServiceQuery.serviceBinding(useMtomBinding), this.ServiceEndpointAddress);
+                this.coreServiceClient = new PreLodge02Client(serviceBinding(useMtomBinding), this.ServiceEndpointAddress);
             }
         }
 
