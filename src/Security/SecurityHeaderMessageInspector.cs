@@ -70,46 +70,38 @@ namespace Dradatix.Core.Security
                 }
                 doc.Load(memoryStream);
             }
+            XPathNavigator nav = doc.CreateNavigator();
+            XPathNavigator securityNav = nav.SelectSingleNode(
+                SECURITY_HEADER_XPATH,
+                NamespaceManager);
+            // Requests with no wsse:Security header are not sent without the id; this
+            // throws instead. The header must already be present when this inspector runs.
+            if (securityNav == null)
             {
-                XPathNavigator nav = doc.CreateNavigator();
-                {
-                    XPathNavigator securityNav = nav.SelectSingleNode(
-                        SECURITY_HEADER_XPATH,
-                        NamespaceManager);
-                    // Requests with no wsse:Security header are not sent without the id; this
-                    // throws instead. The header must already be present when this inspector runs.
-                    if (securityNav == null)
-                    {
-                        throw new DRADATIXException("An Exception occurred adding SoftwareSubscriptionId to the request message.");
-                    }
-                    {
-                        XmlElement element = securityNav.UnderlyingObject as XmlElement;
-                        {
-                            XmlNode softwareSubscriptionIdElement =
-                                doc.CreateElement(
-                                SSID_NS_PREFIX,
-                                SSID_NAME,
-                                SSID_NS);
-                            softwareSubscriptionIdElement.InnerText = _softwareSubscriptionId;
-                            element.AppendChild(softwareSubscriptionIdElement);
-                            // The new message keeps the original SOAP version and copies its
-                            // properties, so transport settings carry over. int.MaxValue means the
-                            // header size is not limited here.
-                            var modifiedRequest = Message.CreateMessage(
-                                new XmlNodeReader(doc),
-                                int.MaxValue,
-                                request.Version);
-                            modifiedRequest.Properties.CopyProperties(request.Properties);
-                            // The original message is closed only after its properties have been
-                            // copied from it.
-                            request.Close();
-                            request = modifiedRequest;
-                            Logger.Exit(Logger.TraceInfo);
-                            return (null);      // no state object.
-                        }
-                    }
-                }
+                throw new DRADATIXException("An Exception occurred adding SoftwareSubscriptionId to the request message.");
             }
+            XmlElement element = securityNav.UnderlyingObject as XmlElement;
+            XmlNode softwareSubscriptionIdElement =
+                doc.CreateElement(
+                SSID_NS_PREFIX,
+                SSID_NAME,
+                SSID_NS);
+            softwareSubscriptionIdElement.InnerText = _softwareSubscriptionId;
+            element.AppendChild(softwareSubscriptionIdElement);
+            // The new message keeps the original SOAP version and copies its
+            // properties, so transport settings carry over. int.MaxValue means the
+            // header size is not limited here.
+            var modifiedRequest = Message.CreateMessage(
+                new XmlNodeReader(doc),
+                int.MaxValue,
+                request.Version);
+            modifiedRequest.Properties.CopyProperties(request.Properties);
+            // The original message is closed only after its properties have been
+            // copied from it.
+            request.Close();
+            request = modifiedRequest;
+            Logger.Exit(Logger.TraceInfo);
+            return (null);      // no state object.
         }
 
         void IClientMessageInspector.AfterReceiveReply(ref Message reply, object correlationState)
