@@ -411,8 +411,7 @@ namespace Dradatix.Core.Services.Requester
 
         protected static IResponse onSuccess(StandardBusinessDocumentMessageType sbdm)
         {
-            IResponse response = new Response(sbdm);
-            return response;
+            return new Response(sbdm);
         }
 
         /// <summary>
@@ -445,8 +444,7 @@ namespace Dradatix.Core.Services.Requester
             // Relies on endpointConfigurationElement having been set by the
             // EndpointConfigurationName setter. EffectiveServiceEndpoint calls this only when that
             // name is non-empty.
-            string epAddress = endpointConfigurationElement.Address.ToString();
-            return epAddress;
+            return endpointConfigurationElement.Address.ToString();
         }
 
         /// <summary>
@@ -456,17 +454,13 @@ namespace Dradatix.Core.Services.Requester
         /// <returns>The endpoint element with the specified name.</returns>
         private ChannelEndpointElement getEndpointElementFromConfiguration(string endpointConfigurationName)
         {
-            ChannelEndpointElement epElement = null;
-
-            System.ServiceModel.Configuration.ClientSection cs = (System.ServiceModel.Configuration.ClientSection)
+            ClientSection cs = (ClientSection)
                  System.Configuration.ConfigurationManager.GetSection("system.serviceModel/client");
 
             var epCollection = cs.Endpoints;
 
-            var epList = epCollection.Cast<ChannelEndpointElement>().Select(item => item).ToList();
-            epElement = epList.Single(ep => ep.Name == endpointConfigurationName);
-
-            return epElement;
+            var epList = epCollection.Cast<ChannelEndpointElement>().ToList();
+            return epList.Single(ep => ep.Name == endpointConfigurationName);
         }
 
         /// <summary>
