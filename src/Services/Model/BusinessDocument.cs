@@ -314,8 +314,7 @@ namespace Dradatix.Core.Services.Model
                 // The format is the sequence number, a space, then the business identifier. The
                 // government identifier is used instead when the business one is null or empty.
                 // For example, sequence "3" with business id "abc" gives "3 abc".
-                string displayname = BusinessDocumentSBDH != null ? SequenceNumber + " " + (string.IsNullOrEmpty(BusinessGeneratedIdentifier) ? GovernmentGeneratedIdentifier : BusinessGeneratedIdentifier) : string.Empty;
-                return displayname;
+                return BusinessDocumentSBDH != null ? SequenceNumber + " " + (string.IsNullOrEmpty(BusinessGeneratedIdentifier) ? GovernmentGeneratedIdentifier : BusinessGeneratedIdentifier) : string.Empty;
             }
         }
 
@@ -447,8 +446,7 @@ namespace Dradatix.Core.Services.Model
                 // rather than by local name alone.
                 if (schemaRefNode.MoveToAttribute("href", "http://www.w3.org/1999/xlink"))
                 {
-                    var validationUri = schemaRefNode.Value;
-                    ValidationUri = validationUri;
+                    ValidationUri = schemaRefNode.Value;
                 }
             }
             catch (Exception e)
