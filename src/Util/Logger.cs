@@ -7,16 +7,16 @@ namespace Dradatix.Core.Util
 	/// </summary>
 	public static class Logger
 	{
-		private static TraceSwitch logger = new TraceSwitch("DRADATIX_SDK_CS_logger", "DRADATIX SDK Core Services logging");
+		private static TraceSwitch traceSwitch = new TraceSwitch("DRADATIX_SDK_CS_logger", "DRADATIX SDK Core Services logging");
 
 		/// <summary>
 		/// The switch levels are read once, when the class is first used. Later changes to the
 		/// switch level do not take effect until the process restarts.
 		/// </summary>
-		private static bool traceError = logger.TraceError;
-		private static bool traceInfo = logger.TraceInfo;
-		private static bool traceVerbose = logger.TraceVerbose;
-		private static bool traceWarning = logger.TraceWarning;
+		private static bool traceError = traceSwitch.TraceError;
+		private static bool traceInfo = traceSwitch.TraceInfo;
+		private static bool traceVerbose = traceSwitch.TraceVerbose;
+		private static bool traceWarning = traceSwitch.TraceWarning;
 
 		/// <summary>
 		/// Gets a value indicating whether logger has the error level.
