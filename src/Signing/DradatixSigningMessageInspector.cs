@@ -73,7 +73,7 @@ namespace Dradatix.Core.Signing
 
         #endregion
 
-        #region Protected Members
+        #region Private Members
 
         private X509Certificate2 _clientCertificate;
         private XmlElement _assertion;
@@ -404,7 +404,7 @@ namespace Dradatix.Core.Signing
             }
         }
 
-        #region private nested ISecurityTokenReference class definition
+        #region private nested SecurityTokenReference class definition
 
         /// <summary>
         /// Key info clause that refers to the BinarySecurityToken by its wsu:Id instead of
