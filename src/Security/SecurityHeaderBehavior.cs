@@ -22,7 +22,7 @@ namespace Dradatix.Core.Security
         }
 
         /// <remarks>        Implementation of the IEndpoint behavior. </remarks>
-        public void ApplyClientBehavior(ServiceEndpoint endpoint, System.ServiceModel.Dispatcher.ClientRuntime clientRuntime)
+        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
         {
             // Each client runtime gets its own inspector, which adds the subscription id to the
             // security header of every request sent through this endpoint.

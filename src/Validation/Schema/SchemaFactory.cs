@@ -48,7 +48,7 @@ namespace Dradatix.Core.Validation.Schema
 			{
 				// Every embedded .xsd is loaded, so a schema added as an embedded resource takes
 				// part in validation with no code change.
-				if (name.EndsWith(".xsd", System.StringComparison.OrdinalIgnoreCase))
+				if (name.EndsWith(".xsd", StringComparison.OrdinalIgnoreCase))
 				{
 					// A null validation handler makes malformed schema content throw, and the
 					// singleton then fails to initialise on first use.
